@@ -45,7 +45,7 @@ public static class Game
             case "level":
                 var menu = Object.FindObjectOfType<MenuManager>();
                 int level = int.Parse(words[1]);
-                if (menu.levelunlock.activeInHierarchy && menu.levelunlock.transform.GetChild(level - 1).GetComponent<Button>().interactable)
+                if (menu != null && menu.levelunlock.activeInHierarchy && menu.levelunlock.transform.GetChild(level - 1).GetComponent<Button>().interactable)
                     menu.levelselection(level);
                 break;
             case "ring":
