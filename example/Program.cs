@@ -13,6 +13,7 @@ public static class Game
 {
     public const float frame = 1f / 64;
     static readonly List<GameObject> screen = new List<GameObject>();
+    static GameObject parked;
 
     static void Main()
     {
@@ -25,7 +26,7 @@ public static class Game
 
     public static void Start()
     {
-        Engine.build = scene => { screen.Clear(); if (scene == 1) Menu(); else Level(); };
+        Engine.build = scene => { screen.Clear(); parked = null; if (scene == 1) Menu(); else Level(); };
         Engine.Load(1);
         Engine.Frame(frame);
     }
@@ -40,7 +41,7 @@ public static class Game
         {
             case "wait":
                 for (int n = (int)(float.Parse(words[1], CultureInfo.InvariantCulture) / frame); n > 0; n--)
-                    Engine.Frame(frame);
+                    Step();
                 return Screen();
             case "level":
                 var menu = Object.FindObjectOfType<MenuManager>();
@@ -61,14 +62,31 @@ public static class Game
                     Object.FindObjectOfType<GameManager>().gamemanagerbtn(line);
                 break;
         }
-        if (Engine.Frame(frame))
-            Engine.Frame(frame);
+        if (Step())
+            Step();
         return Screen();
     }
 
     /// <summary>
+    /// One frame, after the physics' step: the wheels that stand in a zone tell it so.
+    /// </summary>
+    static bool Step()
+    {
+        if (parked != null && parked.activeInHierarchy)
+            Wheels(parked, "OnTriggerStay");
+        return Engine.Frame(frame);
+    }
+
+    static void Wheels(GameObject zone, string message)
+    {
+        var car = GameObject.FindGameObjectWithTag("Player");
+        for (int wheel = 0; wheel < 4; wheel++)
+            zone.SendMessage(message, car.transform.GetChild(wheel).GetComponent<Collider>());
+    }
+
+    /// <summary>
     /// The car drives to the place, if it is free and the place is shown, and the physics' trigger
-    /// messages follow: the car enters a ring or fail zone, its four wheels stay in a zone.
+    /// messages follow: the car enters a ring or fail zone, its four wheels enter a zone and stay.
     /// </summary>
     static void Drive(string place)
     {
@@ -79,11 +97,11 @@ public static class Game
         if (car == null || target == null || car.GetComponent<Rigidbody>().constraints == RigidbodyConstraints.FreezeAll)
             return;
         car.transform.position = target.transform.position;
-        if (place == "ring" || place == "fail")
+        parked = place == "park" || place == "drop" ? target : null;
+        if (parked == null)
             car.SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
         else
-            for (int wheel = 0; wheel < 4; wheel++)
-                target.SendMessage("OnTriggerStay", car.transform.GetChild(wheel).GetComponent<Collider>());
+            Wheels(parked, "OnTriggerEnter");
     }
 
     /// <summary>

@@ -198,7 +198,7 @@ public class GameManager : MonoBehaviour
         // Counts down in real seconds. At 0 the level fails.
         if (countdownTime > 0)
         {
-            countdownTime -= Time.deltaTime;
+            countdownTime = Mathf.Max(countdownTime - Time.deltaTime, 0);
             // Example: 75.4 s left gives minutes 1, seconds 15, shown as "01:15".
             int minutes = Mathf.FloorToInt(countdownTime / 60);
             int seconds = Mathf.FloorToInt(countdownTime - minutes * 60);

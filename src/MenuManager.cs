@@ -40,9 +40,9 @@ public class MenuManager : MonoBehaviour
         mainmenuaudio = gameObject.GetComponent<AudioSource>();
         nextprevbtncounter = 0;
    
-        // Enables one button per unlocked level. The levelunlock children must be in level order
-        // and must number at least the unlock count.
-        for (int i = 0; i < PlayerPrefs.GetInt("Unlocklevels"); i++)
+        // Enables one button per unlocked level. The levelunlock children must be in level order.
+        // Beating the last level raises the count past them, so the loop stops at the last one.
+        for (int i = 0; i < PlayerPrefs.GetInt("Unlocklevels") && i < levelunlock.transform.childCount; i++)
           levelunlock.gameObject.transform.GetChild(i).gameObject.GetComponent<Button>().interactable = true; 
 
         // Arriving from the in-game Home button shows the loading panel for 5 s, then the main

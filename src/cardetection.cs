@@ -32,7 +32,9 @@ public class cardetection : MonoBehaviour
             print("collect");
             // Each ring is worth 50 points, added straight to the saved score.
             PlayerPrefs.SetInt("Winscore", PlayerPrefs.GetInt("Winscore") + 50);
-            // Destroying the ring stops it from being counted twice.
+            // Untagged at once, as Destroy waits for the frame's end, so another of the car's
+            // colliders in the same step does not count it twice.
+            other.gameObject.tag = "Untagged";
             Destroy(other.gameObject);
         }
             if(other.gameObject.tag == "isfailed")

@@ -66,8 +66,8 @@ public class collion : MonoBehaviour
                 playerTrcuk.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
                 GameManager._instance.iswin = true;
             }
-            // Clearing the flags makes this block run on one frame only. A wheel that stays in the
-            // zone sets them again in OnTriggerStay, so it can retrigger.
+            // Clearing the flags makes this block run on one frame only. A wheel sets them again only
+            // when it enters the zone once more.
             rr = false;
             rl = false;
             fr = false;
@@ -85,9 +85,9 @@ public class collion : MonoBehaviour
         }
     }
     /// <summary>
-    /// Stay rather than Enter, so a wheel already inside still counts after the flags are reset.
+    /// Enter rather than Stay, so a car that stays in the zone does not rerun the win every step.
     /// </summary>
-    private void OnTriggerStay(Collider other)
+    private void OnTriggerEnter(Collider other)
     {
         if(other.gameObject.tag =="rr")
         {

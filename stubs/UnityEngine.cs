@@ -99,6 +99,7 @@ namespace UnityEngine
         }
 
         public Transform GetChild(int index) => children[index];
+        public int childCount => children.Count;
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -204,6 +205,7 @@ namespace UnityEngine
     {
         public const float Deg2Rad = MathF.PI / 180, Rad2Deg = 180 / MathF.PI;
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
+        public static float Max(float a, float b) => MathF.Max(a, b);
     }
 
     public static class Application

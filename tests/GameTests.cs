@@ -67,6 +67,10 @@ public class GameTests
         Game.Start();
         Assert.True(Shown("levelselect") && !Shown("main"));
         Assert.Equal(0, PlayerPrefs.GetInt("isnext"));
+        Level(10);
+        var line = Play("park", "wait 3", "Next");
+        Assert.Contains("levelselect level1 level2", line);
+        Assert.Contains("level10 |", line);
     }
 
     [Fact]
@@ -243,6 +247,7 @@ public class GameTests
         Assert.Contains("time stopped", Play("wait 3"));
         Assert.True(Shown("fail"));
         Assert.Equal(1, Count("ad: level fail"));
+        Assert.Contains("| timer 00:00 |", Play("Restart", "wait 88.5", "Paused", "Resume", "wait 1.6"));
     }
 
     [Fact]
@@ -298,7 +303,7 @@ public class GameTests
         line = Play("wait 0.3");
         Assert.Contains("parking dropzone | timer", line);
         Assert.Contains("free | follow camera on", line);
-        Play("drop", "wait 0.1");
+        Assert.Contains("frozen | follow camera off", Play("drop", "wait 0.1"));
         Assert.True(Shown("win"));
     }
 
