@@ -35,9 +35,7 @@ public class collion : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The single & evaluates the same way here for bools, except that it does not
-        // short-circuit.
-        if (fr && fl & rr && rl)
+        if (fr && fl && rr && rl)
         {
             iswin.SetActive(true);
 
