@@ -97,7 +97,7 @@ public class GameManager : MonoBehaviour
         rcccamre = FindObjectOfType<RCC_Camera>();
         rcccamre.playerCar = car.transform;
             // Each child of levelposition is a spawn point, one per level, in level order.
-            car.gameObject.transform.transform.position = levelposition.gameObject.transform.GetChild(MenuManager.levelselectionnumber - 1).gameObject.transform.position;
+            car.gameObject.transform.position = levelposition.gameObject.transform.GetChild(MenuManager.levelselectionnumber - 1).gameObject.transform.position;
             car.gameObject.transform.rotation = levelposition.gameObject.transform.GetChild(MenuManager.levelselectionnumber - 1).gameObject.transform.rotation;
 
      
@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
             // Example: 75.4 s left gives minutes 1, seconds 15, shown as "01:15".
             int minutes = Mathf.FloorToInt(countdownTime / 60);
             int seconds = Mathf.FloorToInt(countdownTime - minutes * 60);
-            niceTime = string.Format("{00:00}:{01:00}", minutes, seconds);
+            niceTime = string.Format("{0:00}:{1:00}", minutes, seconds);
         }
         else
         {
