@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Plays the jobs as the program joins the scripts: the scenes that example/ builds, frames run by the
+/// Plays the game as the program joins the scripts: the scenes that example/ builds, frames run by the
 /// engine stand-in, the player's actions handed to the scripts. Each test starts from a fresh run.
 /// </summary>
 public class GameTests
